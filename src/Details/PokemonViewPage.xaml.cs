@@ -4,6 +4,8 @@ using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
+using GPSSMobileNewGen.Types;
+
 namespace GPSSMobileNewGen.Details
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]

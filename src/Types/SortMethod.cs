@@ -1,0 +1,12 @@
+namespace GPSSMobileNewGen.Types
+{
+    /// <summary>
+    /// In the order of the search page's picker, whose item text is parsed by name.
+    /// </summary>
+    public enum SortMethod
+    {
+        Latest,
+        Popular,
+        Legal
+    }
+}
