@@ -127,12 +127,12 @@ namespace GPSSMobileNewGen.Details
                     Task.Run(async () =>
                     {
                         await Model.LoadNextPage();
+                        // Once the loaded range ends past page 3, refresh is switched off, and it
+                        // stays off until the user scrolls back to page 1.
+                        if (Model.PageRangeEnd > 3)
+                            Model.IsRefreshEnabled = false;
                         CanScroll = true;
                     });
-                    // Once the loaded range ends past page 3, refresh is switched off, and it
-                    // stays off until the user scrolls back to page 1.
-                    if (Model.PageRangeEnd > 3)
-                        Model.IsRefreshEnabled = false;
                 }
             }
         }
