@@ -36,14 +36,26 @@ namespace GPSSMobileNewGen
             }) { IsBackground = true }.Start();
             new Thread(() =>
             {
-                try
+                while (true)
                 {
-                    while (true)
-                        Answer(listener.AcceptTcpClient());
-                }
-                catch (SocketException)
-                {
-                    // The listener was stopped.
+                    TcpClient client;
+                    try
+                    {
+                        client = listener.AcceptTcpClient();
+                    }
+                    catch (Exception)
+                    {
+                        // The listener was stopped.
+                        return;
+                    }
+                    try
+                    {
+                        Answer(client);
+                    }
+                    catch (IOException)
+                    {
+                        // The client left before its answer.
+                    }
                 }
             }) { IsBackground = true }.Start();
         }

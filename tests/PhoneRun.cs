@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -20,8 +21,15 @@ namespace GPSSMobileNewGen.Tests
     /// </summary>
     static class PhoneRun
     {
-        public static readonly int ServerPort = FreePort();
-        static readonly HttpListener server = GpssServer.GpssServer.Start(ServerPort);
+        /// <summary>Where the phone finds the GPSS server: the stand-in, started once.</summary>
+        public static string GpssUrl = StartServer();
+
+        static string StartServer()
+        {
+            var port = FreePort();
+            GpssServer.GpssServer.Start(port);
+            return $"http://127.0.0.1:{port}/";
+        }
 
         public static int FreePort()
         {
@@ -37,17 +45,18 @@ namespace GPSSMobileNewGen.Tests
 
         /// <summary>
         /// Starts the phone with these input lines and returns its screens: the first one at the
-        /// start, then one a command, each with what was printed before it.
+        /// start, then one a command, each with what was printed before it. A delegate among the
+        /// lines runs when the phone asks for the line after it.
         /// </summary>
-        public static string[] RunIn(string folder, params string[] input)
+        public static string[] RunIn(string folder, params object[] input)
         {
             Environment.SetEnvironmentVariable("PHONE_FOLDER", folder);
-            Environment.SetEnvironmentVariable("GPSS_URL", $"http://127.0.0.1:{ServerPort}/");
+            Environment.SetEnvironmentVariable("GPSS_URL", GpssUrl);
             // A new process would start with the default search.
             PokemonViewModel.NextSearch = new SearchArgs();
             var (stdin, stdout, context) = (Console.In, Console.Out, SynchronizationContext.Current);
             var output = new StringWriter();
-            Console.SetIn(new StringReader(string.Join("\n", input) + "\n"));
+            Console.SetIn(new Script(input));
             Console.SetOut(output);
             try
             {
@@ -62,7 +71,23 @@ namespace GPSSMobileNewGen.Tests
             return output.ToString().Split("\n> ");
         }
 
-        public static string[] Run(params string[] input) => RunIn(NewFolder(), input);
+        public static string[] Run(params object[] input) => RunIn(NewFolder(), input);
+
+        public static MainPage AppMainPage => (MainPage)Xamarin.Forms.Application.Current.MainPage;
+
+        class Script : TextReader
+        {
+            readonly Queue<object> lines;
+
+            public Script(object[] lines) => this.lines = new Queue<object>(lines);
+
+            public override string ReadLine()
+            {
+                while (lines.Count > 0 && lines.Peek() is Delegate)
+                    ((Delegate)lines.Dequeue()).DynamicInvoke();
+                return lines.Count > 0 ? (string)lines.Dequeue() : null;
+            }
+        }
 
         /// <summary>The list's items on a screen: the lines of "name | species | OT | level".</summary>
         public static string[] Items(string screen) =>

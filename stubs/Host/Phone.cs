@@ -29,6 +29,7 @@ namespace Host
         public static void Main(string[] args)
         {
             Folder = Directory.CreateDirectory(Environment.GetEnvironmentVariable("PHONE_FOLDER") ?? Path.Combine(AppContext.BaseDirectory, "phone")).FullName;
+            Requests.Count();
             main = new MainThread();
             SynchronizationContext.SetSynchronizationContext(main);
             Device.PlatformServices = new PlatformServices(main);
@@ -90,7 +91,7 @@ namespace Host
             switch (words[0])
             {
                 case "tap":
-                    var tapped = shown.FirstOrDefault(l => l.Tap != null && l.Text.StartsWith(argument));
+                    var tapped = shown.FirstOrDefault(l => l.Tap != null && l.Text.TrimStart('<').StartsWith(argument));
                     if (tapped == null)
                         Console.WriteLine($"(nothing to tap shows '{argument}')");
                     else
@@ -154,15 +155,27 @@ namespace Host
         }
 
         /// <summary>
-        /// Runs the main thread's queue until the app is idle: no handler running and nothing new
-        /// queued for a moment (work on other threads, such as a request, may queue more).
+        /// Runs the main thread's queue until the app is idle for a moment: no handler running,
+        /// no request in flight, no work waiting for the pool, nothing queued. It gives up on work
+        /// still busy after ten seconds.
         /// </summary>
         static void Settle()
         {
-            while (main.Queue.TryTake(out var action, main.Running > 0 ? 10000 : 300))
+            for (int idle = 0, busy = 0; idle < 100 && busy < 10000;)
             {
-                action();
-                EnableAll();
+                if (main.Queue.TryTake(out var action, 10))
+                {
+                    action();
+                    EnableAll();
+                    idle = 0;
+                }
+                else if (main.Running > 0 || Requests.InFlight > 0 || ThreadPool.PendingWorkItemCount > 0)
+                {
+                    idle = 0;
+                    busy += 10;
+                }
+                else
+                    idle += 10;
             }
         }
 

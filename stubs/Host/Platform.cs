@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Reflection;
 using System.Threading;
@@ -27,6 +28,39 @@ namespace Host
         public override void Post(SendOrPostCallback d, object state) => Queue.Add(() => d(state));
         public override void OperationStarted() => Interlocked.Increment(ref Running);
         public override void OperationCompleted() => Interlocked.Decrement(ref Running);
+    }
+
+    /// <summary>
+    /// Counts the HTTP requests in flight, from HttpClient's diagnostic events.
+    /// </summary>
+    class Requests : IObserver<DiagnosticListener>, IObserver<KeyValuePair<string, object>>
+    {
+        public static int InFlight;
+        static bool counting;
+
+        public static void Count()
+        {
+            if (!counting)
+                DiagnosticListener.AllListeners.Subscribe(new Requests());
+            counting = true;
+        }
+
+        public void OnNext(DiagnosticListener listener)
+        {
+            if (listener.Name == "HttpHandlerDiagnosticListener")
+                listener.Subscribe(this);
+        }
+
+        public void OnNext(KeyValuePair<string, object> e)
+        {
+            if (e.Key == "System.Net.Http.Request")
+                Interlocked.Increment(ref InFlight);
+            else if (e.Key == "System.Net.Http.Response")
+                Interlocked.Decrement(ref InFlight);
+        }
+
+        public void OnCompleted() { }
+        public void OnError(Exception error) { }
     }
 
     class PlatformServices : IPlatformServices
