@@ -21,7 +21,7 @@ namespace GPSSMobileNewGen.Tests
 {
     public class SidebarTests
     {
-        static readonly JArray Records = JArray.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "pokemon.json")));
+        internal static readonly JArray Records = JArray.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "pokemon.json")));
         // A gen 3 pokemon that the server lists, and one whose checksum is wrong.
         static readonly JToken Listed = Records.First(r => (string)r["generation"] == "3" && (bool)r["legal"]);
         static readonly string NotLegal = (string)Records.First(r => (string)r["generation"] == "3" && !(bool)r["legal"])["base_64"];
