@@ -43,8 +43,8 @@ namespace Host
             MessagingCenter.Unsubscribe<Page, PromptArguments>(subscriber, Page.PromptSignalName);
             MessagingCenter.Subscribe<Page, AlertArguments>(subscriber, Page.AlertSignalName, (page, alert) =>
             {
-                Console.WriteLine($"[alert] {alert.Title}: {alert.Message} [{alert.Cancel ?? alert.Accept}]");
-                alert.SetResult(alert.Cancel == null);
+                Console.WriteLine($"[alert] {alert.Title}: {alert.Message} [{alert.Accept ?? alert.Cancel}]");
+                alert.SetResult(alert.Accept != null);
             });
             MessagingCenter.Subscribe<Page, PromptArguments>(subscriber, Page.PromptSignalName, (page, prompt) =>
             {
@@ -100,15 +100,14 @@ namespace Host
                 case "set":
                     Set(shown, argument.Split(' '));
                     break;
-                case "scroll":
-                    var list = Find<CollectionView>(Shown);
+                case "scroll" when Find<CollectionView>(Shown) is CollectionView list:
                     var count = ((System.Collections.IList)list.ItemsSource).Count;
                     list.SendScrolled(argument == "up"
                         ? new ItemsViewScrolledEventArgs { VerticalDelta = -1, FirstVisibleItemIndex = 0, LastVisibleItemIndex = Math.Min(4, count - 1) }
                         : new ItemsViewScrolledEventArgs { VerticalDelta = 1, FirstVisibleItemIndex = Math.Max(0, count - 5), LastVisibleItemIndex = count - 1 });
                     break;
-                case "refresh":
-                    ((IElementController)Find<RefreshView>(Shown)).SetValueFromRenderer(RefreshView.IsRefreshingProperty, true);
+                case "refresh" when Find<RefreshView>(Shown) is RefreshView refresh:
+                    ((IElementController)refresh).SetValueFromRenderer(RefreshView.IsRefreshingProperty, true);
                     break;
                 case "menu":
                     mainPage.IsPresented = true;
@@ -117,7 +116,7 @@ namespace Host
                     Back();
                     break;
                 default:
-                    Console.WriteLine("(commands: tap <text>, set <text> <value>, scroll down|up, refresh, menu, back)");
+                    Console.WriteLine("(commands: tap <text>, set <text> <value>, scroll down|up and refresh on the list, menu, back)");
                     break;
             }
             Settle();
@@ -180,7 +179,8 @@ namespace Host
         }
 
         /// <summary>
-        /// Pages held back until the platform shows them: alerts and prompts of each page shown.
+        /// Marks each page shown as on the platform: until then Forms holds back its alerts and
+        /// prompts.
         /// </summary>
         static void EnableAll()
         {
