@@ -114,6 +114,9 @@ namespace GPSSMobileNewGen.Tests
                 "tap Launch server", "tap Exit page", () => Assert.ThrowsAny<Exception>(() => AskLegalityServer($"3:E:{NotLegal}")));
 
             Assert.Contains($"IP address: {LegalityPage.Address}\nServer off", screens[2]);
+            // The address shown is one that other devices on the network can reach.
+            Assert.Equal(AddressFamily.InterNetwork, LegalityPage.Address.AddressFamily);
+            Assert.False(IPAddress.IsLoopback(LegalityPage.Address));
             Assert.Contains("Server on\n<Launch server (off)>\n<Stop server>", screens[3]);
             Assert.Contains("Server off", screens[4]);
             Assert.Contains("45 pokemon found", screens[6]);

@@ -85,7 +85,7 @@ namespace GPSSMobileNewGen.Details
             var main = (Xamarin.Forms.Application.Current.MainPage as MainPage);
             var sidebarPage = new PokemonViewSidebar();
             var masterview = new NavigationPage(sidebarPage) { Title = sidebarPage.Title };
-            await App.DoOnUIThread(async () =>
+            await Device.InvokeOnMainThreadAsync(async () =>
             {
                 main.SetSidebar(masterview);
                 await Navigation.PushAsync(new PokemonViewPage());

@@ -1,6 +1,8 @@
 using System;
 using System.Linq;
 using System.Net;
+using System.Net.NetworkInformation;
+using System.Net.Sockets;
 using Plugin.FilePicker;
 using PKHeX.Core;
 using Xamarin.Essentials;
@@ -69,9 +71,11 @@ namespace GPSSMobileNewGen.Masters
 
         private async void OpenLegalityServer(object sender, EventArgs e)
         {
-            // Only the first address returned for this host is used. If there is none, the
-            // legality server can't be offered and the user is asked to join WiFi.
-            var localIP = Dns.GetHostAddresses(Dns.GetHostName()).FirstOrDefault();
+            // The first IPv4 address of a network interface that is up, loopback aside, is used.
+            // If there is none, the legality server can't be offered and the user is asked to join WiFi.
+            var localIP = NetworkInterface.GetAllNetworkInterfaces().Where(n => n.OperationalStatus == OperationalStatus.Up)
+                .SelectMany(n => n.GetIPProperties().UnicastAddresses).Select(u => u.Address)
+                .FirstOrDefault(a => a.AddressFamily == AddressFamily.InterNetwork && !IPAddress.IsLoopback(a));
 
             if (localIP != null)
             {

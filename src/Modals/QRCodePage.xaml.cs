@@ -32,11 +32,9 @@ namespace GPSSMobileNewGen.Modals
 			// Each QR module is drawn 10 pixels wide.
 			byte[] PngByteArr = qrCode.GetGraphic(10);
 
-			MemoryStream qrStream = new MemoryStream(PngByteArr);
-
-			// The factory returns the same stream each call, so a second read starts at the end of
-			// the already-read stream; the image is loaded only once here.
-			QRImageData = ImageSource.FromStream(() => { return qrStream; });
+			// The factory returns a new stream over the PNG bytes each call, so the image can be
+			// loaded again.
+			QRImageData = ImageSource.FromStream(() => { return new MemoryStream(PngByteArr); });
 		}
     }
 }
