@@ -8,7 +8,7 @@ namespace GPSSMobileNewGen.Cells
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PickerCell : ViewCell
     {
-        private System.EventHandler indexChangedCommand;
+        private EventHandler indexChangedCommand;
 
         /// <summary>
         /// Custom accessors keep one listener only: a second add replaces the first, and any remove

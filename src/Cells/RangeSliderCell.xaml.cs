@@ -1,7 +1,5 @@
 using System;
-using System.CodeDom.Compiler;
 using Xamarin.Forms;
-using Xamarin.Forms.Internals;
 using Xamarin.Forms.Xaml;
 
 namespace GPSSMobileNewGen.Cells {
