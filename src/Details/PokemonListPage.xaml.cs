@@ -129,7 +129,7 @@ namespace GPSSMobileNewGen.Details
                         await Model.LoadNextPage();
                         // Once the loaded range ends past page 3, refresh is switched off, and it
                         // stays off until the user scrolls back to page 1.
-                        if (Model.PageRangeEnd > 3)
+                        if (Model.PageRangeEnd > PokemonViewModel.MaxPagesShown)
                             Model.IsRefreshEnabled = false;
                         CanScroll = true;
                     });
